@@ -365,7 +365,7 @@ namespace ZenviNo
                 // with no outputs.
                 if (intputImage == null)
                 {
-                    UI_Out.M_instance.Output("输入图像有误", Color.Red);
+                    UI_Out.M_instance.OutputMsg("输入图像有误", Color.Red);
                     return false;
                 }
                    
