@@ -34,7 +34,8 @@ namespace ZenviNo
             AddShape("Circle", "Cle", 200, 200, 100, 0, 0);
             toolStrip.Items.Add("涂抹", null, (s, e) => tool.Drawregionm());
             toolStrip.Items.Add("运行", null, (s, e) => tool.ExeModule());
-            dataGridView1.CellValueChanged += (s, e) => BeginInvoke((Action)tool.LoadFrom);
+            // An edit reaches the row; the panel then reloads, so LoadFrom rebuilds the shapes on the image.
+            dataGridView1.CellValueChanged += (s, e) => BeginInvoke((Action)(() => Open(tool)));
             Controls.AddRange(new Control[] { hWindow_Final1, dataGridView1, linkControls1, toolStrip });
         }
 
@@ -63,6 +64,8 @@ namespace ZenviNo
         {
             dataGridView1.DataSource = null;
             dataGridView1.DataSource = tool.setROIdata;
+            // Mono binds a plain list read-only.
+            foreach (DataGridViewColumn column in dataGridView1.Columns) column.ReadOnly = false;
         }
 
         // Closing only hides the panel, so the next job run draws on the main window.
