@@ -25,6 +25,9 @@ namespace ZenviNo
             Instance = this;
             Text = "ROI集合";
             Size = new Size(1000, 800);
+            // The panel opens over the main image window, beside the job tree.
+            StartPosition = FormStartPosition.Manual;
+            Location = new Point(230, 60);
             concernBox.Items.AddRange(Enum.GetNames(typeof(ROIlist.Concern)));
             concernBox.SelectedIndexChanged += (s, e) => tool.concern = (ROIlist.Concern)concernBox.SelectedIndex;
             toolStrip.Items.Add(concernBox);
