@@ -44,35 +44,20 @@ namespace HalconDotNet
                     if (inside(r, c)) pixels.Add(Key(r, c));
         }
 
-        // Turns (r, c) into the coordinates along and across the axis at phi (radians, counter-clockwise).
-        static void Axes(double r, double c, double row, double column, double phi, out double u, out double v)
-        {
-            u = (c - column) * Math.Cos(phi) - (r - row) * Math.Sin(phi);
-            v = (c - column) * Math.Sin(phi) + (r - row) * Math.Cos(phi);
-        }
+        // Takes every pixel within extent of (row, column) whose coordinates (u, v) along and across
+        // the axis at phi (radians, counter-clockwise) lie inside.
+        void GenAround(double row, double column, double phi, double extent, Func<double, double, bool> inside) =>
+            Gen(row - extent, column - extent, row + extent, column + extent, (r, c) =>
+                inside((c - column) * Math.Cos(phi) - (r - row) * Math.Sin(phi), (c - column) * Math.Sin(phi) + (r - row) * Math.Cos(phi)));
 
         public void GenRectangle1(double row1, double column1, double row2, double column2) =>
             Gen(row1, column1, row2, column2, (r, c) => true);
 
-        public void GenRectangle2(double row, double column, double phi, double length1, double length2)
-        {
-            double e = length1 + length2;
-            Gen(row - e, column - e, row + e, column + e, (r, c) =>
-            {
-                Axes(r, c, row, column, phi, out double u, out double v);
-                return Math.Abs(u) <= length1 && Math.Abs(v) <= length2;
-            });
-        }
+        public void GenRectangle2(double row, double column, double phi, double length1, double length2) =>
+            GenAround(row, column, phi, length1 + length2, (u, v) => Math.Abs(u) <= length1 && Math.Abs(v) <= length2);
 
-        public void GenEllipse(double row, double column, double phi, double radius1, double radius2)
-        {
-            double e = radius1 + radius2;
-            Gen(row - e, column - e, row + e, column + e, (r, c) =>
-            {
-                Axes(r, c, row, column, phi, out double u, out double v);
-                return u * u / (radius1 * radius1) + v * v / (radius2 * radius2) <= 1;
-            });
-        }
+        public void GenEllipse(double row, double column, double phi, double radius1, double radius2) =>
+            GenAround(row, column, phi, radius1 + radius2, (u, v) => u * u / (radius1 * radius1) + v * v / (radius2 * radius2) <= 1);
 
         public void GenCircle(double row, double column, double radius) =>
             GenEllipse(row, column, 0, radius, radius);

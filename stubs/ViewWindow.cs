@@ -31,7 +31,8 @@ namespace ViewWindow
             if (e.Button != MouseButtons.Left) return;
             HRegion brush = new HRegion();
             brush.GenCircle(e.Y, e.X, 10);
-            painted = painted.IsInitialized() ? painted.Union2(brush) : brush;
+            if (!painted.IsInitialized()) painted.pixels = new HashSet<long>();
+            painted.pixels.UnionWith(brush.pixels);
             DispObj(brush, "red");
         }
 
@@ -44,12 +45,13 @@ namespace ViewWindow
         public void DispObj(HObject obj, string color)
         {
             HRegion region = (HRegion)obj;
+            Color drawColor = Color.FromName(color);
             foreach (long key in region.pixels)
             {
                 int r = (int)(key >> 32), c = (int)key;
                 if (r >= 0 && c >= 0 && r < canvas.Height && c < canvas.Width &&
                     !(region.Contains(r - 1, c) && region.Contains(r + 1, c) && region.Contains(r, c - 1) && region.Contains(r, c + 1)))
-                    canvas.SetPixel(c, r, Color.FromName(color));
+                    canvas.SetPixel(c, r, drawColor);
             }
             Invalidate();
         }
