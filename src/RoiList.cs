@@ -190,8 +190,9 @@ namespace ZenviNo
                 }
                 final_region = UI_RoiList.Instance.hWindow_Final1.SetROI(final_region);
             }
-            catch
+            catch (Exception ex)
             {
+                Log.SaveError(ex);
             }
         }
 
@@ -361,9 +362,8 @@ namespace ZenviNo
                 }
                 Getimage();
                 // Getimage swallows its own errors, so a failed link shows up here only as a null
-                // image. An image that is set but uninitialized passes this check and returns true
-                // with no outputs.
-                if (intputImage == null)
+                // or uninitialized image.
+                if (intputImage == null || !intputImage.IsInitialized())
                 {
                     UI_Out.M_instance.OutputMsg("输入图像有误", Color.Red);
                     return false;

@@ -16,6 +16,9 @@ namespace HalconDotNet
     {
         internal Bitmap bitmap;
 
+        // An image object that holds no image yet.
+        public HImage() { }
+
         public HImage(string fileName) => bitmap = new Bitmap(fileName);
 
         public HImage(HImage image) => bitmap = image.bitmap;

@@ -148,5 +148,9 @@ public class JobTests
         Click(window.toolStrip, "添加ROI集合");
         Assert.False(tool.ExeModule());
         Assert.Contains("输入图像有误", UI_Out.M_instance.Text);
+        // A linked image object that holds no image fails the run too, and publishes nothing.
+        job.outputs[job.GetoneImage()] = (DataType.HImage.ToString(), new HImage());
+        Assert.False(tool.ExeModule());
+        Assert.False(job.outputs.ContainsKey(tool.ModuleParam.ModuleName + ".模块运行状态"));
     }
 }
