@@ -23,7 +23,7 @@ namespace ZenviNo
         public string GetoneImage() => outputs.First(output => output.Value.type == DataType.HImage.ToString()).Key;
 
         /// <summary>The value of the output, or null when it has another type.</summary>
-        public object GeOutPutParamByName(string name, DataType dataType) =>
+        public object GetOutPutParamByName(string name, DataType dataType) =>
             outputs[name].type == dataType.ToString() ? outputs[name].value : null;
     }
 

@@ -113,7 +113,7 @@ namespace ZenviNo
     {
         [NonSerialized]
        
-        internal HImageEX intputImage=null;
+        internal HImageEX inputImage=null;
         [NonSerialized]
         private Cthread unitCell;
         internal HRegion final_region = new HRegion();
@@ -215,11 +215,11 @@ namespace ZenviNo
         {
             try
             {
-                unitCell = GetJoeName(); 
+                unitCell = GetJob(); 
 
                 if (UI_RoiList.Instance == null) return;
                 DataType dataType = UI_RoiList.Instance.linkControls1.DataType;  
-                sender = unitCell.GeOutPutParamByName(Linkstring, dataType);
+                sender = unitCell.GetOutPutParamByName(Linkstring, dataType);
 
                 if (ResultsList == null) ResultsList = new List<CommonResult>();
                 if (ResultsList.Count > 0) ResultsList.Clear();
@@ -236,9 +236,9 @@ namespace ZenviNo
                 }
 
                 // The linked output has to be an HImage; any other type throws here and is logged,
-                // and intputImage keeps its previous value.
-                intputImage = HImageEX.Instance((HObject)(HImage)sender);
-                if (intputImage != null && intputImage.IsInitialized())
+                // and inputImage keeps its previous value.
+                inputImage = HImageEX.Instance((HObject)(HImage)sender);
+                if (inputImage != null && inputImage.IsInitialized())
                 {
                     if (UI_RoiList.Instance.Visible)
                     {
@@ -246,7 +246,7 @@ namespace ZenviNo
                         // the tree, so a panel left open does not show another job's image.
                         if (unitCell.jobName == FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                         {
-                            UI_RoiList.Instance.hWindow_Final1.HobjectToHimage((HObject)intputImage);
+                            UI_RoiList.Instance.hWindow_Final1.HobjectToHimage((HObject)inputImage);
                         }
 
                     }
@@ -363,16 +363,16 @@ namespace ZenviNo
                 Getimage();
                 // Getimage swallows its own errors, so a failed link shows up here only as a null
                 // or uninitialized image.
-                if (intputImage == null || !intputImage.IsInitialized())
+                if (inputImage == null || !inputImage.IsInitialized())
                 {
                     UI_Out.M_instance.OutputMsg("输入图像有误", Color.Red);
                     return false;
                 }
                    
-                if (intputImage != null && intputImage.IsInitialized())
+                if (inputImage != null && inputImage.IsInitialized())
                 {
                     if (UI_RoiList.Instance.Visible)
-                        UI_RoiList.Instance.hWindow_Final1.HobjectToHimage((HObject)intputImage);
+                        UI_RoiList.Instance.hWindow_Final1.HobjectToHimage((HObject)inputImage);
 
                     if (ResultsList == null) ResultsList = new List<CommonResult>();
                     if (ResultsList.Count > 0) ResultsList.Clear();

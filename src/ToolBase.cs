@@ -30,11 +30,11 @@ namespace ZenviNo
 
         public abstract bool ExeModule();
 
-        internal Cthread GetJoeName() => Cthread.FindJobByName(jobName);
+        internal Cthread GetJob() => Cthread.FindJobByName(jobName);
 
         internal UI_Tool GetImageWindowControl() => UI_Tool.M_instance;
 
         internal void AddOutPutParam(string name, string type, object value) =>
-            GetJoeName().outputs[ModuleParam.ModuleName + "." + name] = (type, value);
+            GetJob().outputs[ModuleParam.ModuleName + "." + name] = (type, value);
     }
 }

@@ -49,7 +49,7 @@ public class JobTests
     public void StartSelectsTheJobWithItsImage()
     {
         Start();
-        Assert.IsType<HImage>(job.GeOutPutParamByName(job.GetoneImage(), DataType.HImage));
+        Assert.IsType<HImage>(job.GetOutPutParamByName(job.GetoneImage(), DataType.HImage));
         Assert.Equal(new Size(1000, 700), window.hwc_imageWindow.Image.Size);
     }
 
@@ -60,7 +60,7 @@ public class JobTests
         Click(window.toolStrip, "添加ROI集合");
         Assert.Equal("ROI集合0", window.jobView.SelectedNode.Nodes[0].Text);
         Assert.Equal(job.GetoneImage(), panel.linkControls1.Text);
-        Assert.NotNull(tool.intputImage);
+        Assert.NotNull(tool.inputImage);
         Assert.True(panel.Visible);
     }
 
