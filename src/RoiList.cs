@@ -206,7 +206,7 @@ namespace ZenviNo
             XYU result = new XYU();
                 result.Point.X = point1.Point.X;
                 result.Point.Y = point1.Point.Y;
-                result.U= point1.U; ;
+                result.U= point1.U;
 
             templatePose.Add(result);
         }
@@ -237,7 +237,7 @@ namespace ZenviNo
 
                 // The linked output has to be an HImage; any other type throws here and is logged,
                 // and inputImage keeps its previous value.
-                inputImage = HImageEX.Instance((HObject)(HImage)sender);
+                inputImage = HImageEX.Instance((HImage)sender);
                 if (inputImage != null && inputImage.IsInitialized())
                 {
                     if (UI_RoiList.Instance.Visible)
@@ -246,7 +246,7 @@ namespace ZenviNo
                         // the tree, so a panel left open does not show another job's image.
                         if (unitCell.jobName == FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                         {
-                            UI_RoiList.Instance.hWindow_Final1.HobjectToHimage((HObject)inputImage);
+                            UI_RoiList.Instance.hWindow_Final1.HobjectToHimage(inputImage);
                         }
 
                     }
@@ -372,7 +372,7 @@ namespace ZenviNo
                 if (inputImage != null && inputImage.IsInitialized())
                 {
                     if (UI_RoiList.Instance.Visible)
-                        UI_RoiList.Instance.hWindow_Final1.HobjectToHimage((HObject)inputImage);
+                        UI_RoiList.Instance.hWindow_Final1.HobjectToHimage(inputImage);
 
                     if (ResultsList == null) ResultsList = new List<CommonResult>();
                     if (ResultsList.Count > 0) ResultsList.Clear();
@@ -455,14 +455,14 @@ namespace ZenviNo
                     }
                  
                     if (UI_RoiList.Instance.Visible)
-                        UI_RoiList.Instance.hWindow_Final1.DispObj((HObject)ROIResult, "yellow");
+                        UI_RoiList.Instance.hWindow_Final1.DispObj(ROIResult, "yellow");
                     else 
                     {
                         if (Solution.starfrom)
                         {
                             if (!Operatoolrun)
                             {
-                                GetImageWindowControl().hwc_imageWindow.DispObj((HObject)ROIResult, "yellow");
+                                GetImageWindowControl().hwc_imageWindow.DispObj(ROIResult, "yellow");
                             }
                                 
                         }
