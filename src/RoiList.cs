@@ -34,16 +34,16 @@ namespace ZenviNo
         /// X and Y are passed on as row and column to the gen calls. Length1 and Length2 have a
         /// different meaning for each shape, and "Cle" uses Length1 as the radius.
         /// </summary>
-        public ROIdata(string roitype, int _index, string _Concern, double X, double Y,double Len1,double len2,double PHI, bool check = true)
+        public ROIdata(string roitype, int index, string concern, double x, double y, double length1, double length2, double phi, bool check = true)
         {
             Datatype = roitype;
-            Index = _index;
-            X_code = X;
-            Y_code = Y;
-            Phi = PHI;
-            Length1 = Len1;
-            Length2 = len2;
-            Concern = _Concern;
+            Index = index;
+            X_code = x;
+            Y_code = y;
+            Phi = phi;
+            Length1 = length1;
+            Length2 = length2;
+            Concern = concern;
             Check = check;
         }
 
@@ -289,7 +289,7 @@ namespace ZenviNo
                                 break;
                             // "Daub" rows add nothing to L_regions; the freehand region comes back
                             // through SetROI into final_region instead, and this keeps the i -
-                            // Index mapping in ExeModule valid.
+                            // daubRows mapping in ExeModule valid.
                             case "Daub":
                                 final_region = UI_RoiList.Instance.hWindow_Final1.SetROI(final_region);
 
@@ -388,24 +388,24 @@ namespace ZenviNo
                     if (ModelHregion != null) ModelHregion.Clear();
                     else ModelHregion = new List<HRegion>();
 
-                    int Index = 0;
+                    int daubRows = 0;
                     for (int i = 0; i < setROIdata.Count; i++)
                     {
                         // Every "Daub" row gets the same final_region object rather than a copy,
                         // so two "Daub" rows put one freehand region into the merge twice.
                         if (setROIdata[i].Datatype == "Daub")
                         {
-                            Index++;
+                            daubRows++;
                             ModelHregion.Add(final_region);
                         }
                         else
                         {
-                            // Only non-"Daub" entries add a shape to L_regions, so Index counts
-                            // the "Daub" rows seen so far and i - Index maps row i onto its shape.
+                            // Only non-"Daub" entries add a shape to L_regions, so daubRows counts
+                            // the "Daub" rows seen so far and i - daubRows maps row i onto its shape.
                             // This holds only while L_regions keeps the order of setROIdata with
                             // "Daub" rows left out; if the two lists drift apart, this index goes
                             // off by one or out of range.
-                            ModelHregion.Add(L_regions[i - Index].getRegion());
+                            ModelHregion.Add(L_regions[i - daubRows].getRegion());
                         }
                     }
 
